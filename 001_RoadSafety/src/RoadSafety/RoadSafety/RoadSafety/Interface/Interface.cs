@@ -1,0 +1,7 @@
+namespace RoadSafety.Interface
+{
+    public interface IHandHeldLocHelper
+    {
+        string GetLocalFilePath(string filename);
+    }
+}

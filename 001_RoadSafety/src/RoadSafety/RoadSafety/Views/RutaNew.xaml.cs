@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using RoadSafety.Models;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RoadSafety.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RutaNew : ContentPage
+    {
+        public List<DTORutaQuery> _QueryList { get; set; }
+
+        public RutaNew()
+        {
+            InitializeComponent();
+        }
+    }
+}

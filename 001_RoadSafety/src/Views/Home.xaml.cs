@@ -1,0 +1,53 @@
+using RoadSafety.Base;
+using RoadSafety.Models.Requests;
+using RoadSafety.Models.Responses;
+using RoadSafety.Servicios;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Maps;
+using Xamarin.Forms.Xaml;
+
+namespace RoadSafety.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Home : ContentPage
+    {
+        private static DataTemplate CreateComunicadoTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var fechaLabel = new Label
+                {
+                    FontSize = 10d,
+                    TextColor = Color.FromHex("#CB9F38"),
+                    FontAttributes = FontAttributes.Bold,
+                    CharacterSpacing = 1d
+                };
+                fechaLabel.SetBinding(Label.TextProperty, "FechaIngreso");
+
+                var comunicadoLabel = new Label
+                {
+                    FontSize = 13d,
+                    TextColor = Color.FromHex("#222222"),
+                    LineBreakMode = LineBreakMode.WordWrap,
+                    MaxLines = 5
+                };
+                comunicadoLabel.SetBinding(Label.TextProperty, "Comunicado");
+
+                var separador = new BoxView
+                {
+                    HeightRequest = 1d,
+                    Color = Color.FromHex("#F0F0F0"),
+                    Margin = new Thickness(0d, 4d, 0d, 0d)
+                };
+
+                return new StackLayout
+                {
+                    Spacing = 4d,
+                    Padding = new Thickness(0d, 4d, 0d, 4d),
+                    Children = { fechaLabel, comunicadoLabel, separador }
+                };
+            });
+        }
+    }
+}
