@@ -1,7 +1,3 @@
-using RoadSafety.Base;
-using RoadSafety.Models.Requests;
-using RoadSafety.Models.Responses;
-using RoadSafety.Servicios;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -9,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RoadSafety.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
         private static DataTemplate CreateComunicadoTemplate()

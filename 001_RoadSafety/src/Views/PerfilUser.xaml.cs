@@ -1,9 +1,109 @@
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
 namespace RoadSafety.Views
 {
     public partial class PerfilUser : ContentPage
     {
+        public string dniimput;
+
+        private Label RegIdSqLite, CodiUnicoReg, TxtNombres, TxtCargo, TxtEmpresa, TxtIdProveedor, TxtIdProveedorPersonal;
+        private Label TxtIdPersona, TxtTipoSangre, TxtFechaInduccion, TxtFechaProximaInduccion, DesdeAprobado, HastaAprobado;
+        private Label TxtIdIngreso, TxtAnioIngreso, TxtMesIngreso, TxtDiaIngreso, TxtFechaIngresoConsulta, TxtHoraIngresoConsulta;
+        private Label TxtHoraIngreso, TxtMinutoIngreso;
+        private StackLayout ScanQR, DivHoraIngreso, PageProfile;
+        private ActivityIndicator Activity;
+        private Image ImgPersona;
+        private Entry Email;
+        private Button ActualizarDatosButton;
+        private Frame DivDiasAprobadoIngreso, DivDiasNoAgendadoIngreso, DivExpiradoInducccion;
+        private CollectionView BitacoraPerfil;
+
+        public PerfilUser(string UserDni)
+        {
+            dniimput = UserDni;
+            InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            Activity.IsEnabled = true;
+            Activity.IsRunning = true;
+            Activity.IsVisible = true;
+
+            try
+            {
+                var conductores = await App.Manager.GetConductor(dniimput);
+                if (conductores.Count > 0)
+                {
+                    var conductor = conductores[0];
+                    TxtNombres.Text = conductor.NombreCompleto;
+                    TxtCargo.Text = conductor.Cargo;
+                    TxtEmpresa.Text = conductor.Proveedor;
+                    TxtIdPersona.Text = conductor.Identificacion;
+                    TxtTipoSangre.Text = conductor.TipoSangre;
+                    TxtFechaInduccion.Text = conductor.FechaIngresoConsulta;
+                    TxtFechaProximaInduccion.Text = conductor.FechaProximaInduccion;
+                    Email.Text = conductor.Email;
+                    ImgPersona.Source = conductor.RutaFoto;
+                    TxtIdProveedor.Text = conductor.IdProveedor.ToString();
+                    TxtIdProveedorPersonal.Text = conductor.IdProveedorPersonal.ToString();
+
+                    var agendamiento = await App.Manager.GetConductorAgendamiento(conductor.IdProveedorPersonal);
+                    DivDiasAprobadoIngreso.IsVisible = agendamiento != null;
+                    DivDiasNoAgendadoIngreso.IsVisible = agendamiento == null;
+                    if (agendamiento != null)
+                    {
+                        TxtIdIngreso.Text = agendamiento.IdIngresoDiasPersonalContratista.ToString();
+                        DesdeAprobado.Text = agendamiento.FechaInicio.ToString("dd/MM/yyyy");
+                        HastaAprobado.Text = agendamiento.FechaFin.ToString("dd/MM/yyyy");
+                    }
+
+                    DivExpiradoInducccion.IsVisible = DateTime.TryParseExact(conductor.FechaProximaInduccion, "dd/MM/yyyy",
+                        CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime proximaInduccion) && proximaInduccion < DateTime.Today;
+
+                    BitacoraPerfil.ItemsSource = await App.Manager.GetConductorBtacora(conductor.Identificacion);
+                    PageProfile.IsVisible = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "Cerrar");
+            }
+            finally
+            {
+                Activity.IsEnabled = false;
+                Activity.IsRunning = false;
+                Activity.IsVisible = false;
+            }
+        }
+
+        async void ActualizarDatos_Clicked(object sender, EventArgs e)
+        {
+            string correo = Email.Text?.Trim();
+            if (string.IsNullOrEmpty(correo) || !Regex.IsMatch(correo, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+            {
+                await DisplayAlert("Aviso", "Ingrese un email válido.", "Cerrar");
+                return;
+            }
+
+            int grabado = await App.Manager.UpdateConductorEmail(TxtIdPersona.Text, correo);
+            await DisplayAlert("Aviso", grabado > 0 ? "Email actualizado correctamente." : "No se pudo actualizar el email.", "Cerrar");
+        }
+
+        private sealed class PlantillaBitacora
+        {
+            public PerfilUser root;
+
+            public object LoadDataTemplate()
+            {
+                return CreateConsultaItemView();
+            }
+        }
+
         private static View CreateConsultaItemView()
         {
             var container = new StackLayout

@@ -34,5 +34,6 @@ namespace RoadSafety.Services
 		Task<int> PostTrainingFinish(DTOTrainingFinish item);
 		Task<DTOTrainingFinish> GetTrainingFinish(int IdPlan, int IdProveedorPersonal);
 		Task<DTOAgendamiento> GetConductorAgendamiento(int IdProveedorPersonal);
+		Task<DTOTelemetria> GetTelemetria(string placa);
 	}
 }

@@ -1,43 +1,12 @@
 using System;
 using System.Linq;
-using RoadSafety.Modelos;
-using RoadSafety.Servicios;
-using RoadSafety.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RoadSafety.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Home : ContentPage
     {
-        Datos objDatos = new Datos();
-
-        public Home()
-        {
-            InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, false);
-            CV_Historial.SelectionChanged += CV_Historial_SelectionChanged;
-        }
-
-        private async void CV_Historial_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (e.CurrentSelection.FirstOrDefault() is Entradas seleccionado)
-            {
-                CV_Historial.SelectedItem = null;
-                await Navigation.PushAsync(new DetalleRegistro(seleccionado));
-            }
-        }
-
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-            CV_Historial.ItemsSource = await objDatos.Obtener_Filtro_Entradas(
-                Globales.CorreoUsuario,
-                Globales.EntradaCasaAlqPlanta,
-                Globales.EntradaCasaAlqNumApto);
-        }
-
         private sealed class PlantillaRegistro
         {
             internal object LoadDataTemplate()

@@ -1,6 +1,5 @@
-using RoadSafety.Data.DTO;
+using RoadSafety.DA.SQLite;
 using RoadSafety.Models;
-using RoadSafety.Servicio;
 using RoadSafety.Utils;
 using System;
 using System.Linq;
@@ -13,25 +12,21 @@ namespace RoadSafety.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RutaNew : ContentPage
     {
-        public RutaNew()
+        public string dniimput;
+
+        public RutaNew(string UserDni)
         {
+            dniimput = UserDni;
             InitializeComponent();
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             try
             {
-                RutaServicio rs = new RutaServicio();
-                //marca en false las rutas abiertas
-                rs.ActualizarEstadoDePreguntaActiva(false);
-
-                ServicioPregunta sp = new ServicioPregunta();
-                //marca en false las preguntas activas de incio
-                sp.InactivarPreguntas(true);
-
-                CedulaInspector.Text = Settings.CedulaInspector;
-                NombreInspector.Text = Settings.NombreInspector;
+                var sesion = await App.Database.GetSession();
+                CedulaInspector.Text = sesion[0].Identificacion;
+                NombreInspector.Text = sesion[0].NombreCompleto;
 
                 DtFechaRegistro.Date = DateTime.UtcNow;
                 DtHoraRegistro.Time = DateTime.UtcNow.TimeOfDay;
@@ -60,7 +55,7 @@ namespace RoadSafety.Views
         //Home
         private void BtnHome_Clicked(object sender, EventArgs e)
         {
-            Application.Current.MainPage = new MainPageMaster();
+            Application.Current.MainPage = new MainPage(dniimput);
         }
 
         private async void BtnFinalizarCuestionario_Clicked(object sender, EventArgs e)
@@ -72,58 +67,45 @@ namespace RoadSafety.Views
                     PQSLibras1503.IsToggled, PQSLibras1504.IsToggled, PQSLibras1505.IsToggled);
                 if (!respuesta.esValidado)
                 {
+                    await DisplayAlert("Aviso", respuesta.mensaje, "Cerrar");
                     return;
                 }
 
-                MdbVehiculo vv = App.Database.GetItems<MdbVehiculo>().FirstOrDefault(fd => fd.Placa == Placa.Text);
-                //Valida que exista la placa en la bd, de lo contrario no permite registrar la ruta
-                if (vv == null)
+                //Valida que se ingrese la placa, de lo contrario no permite registrar la ruta
+                if (string.IsNullOrWhiteSpace(Placa.Text))
                 {
                     await DisplayAlert("Placa Vehiculo", "La placa del vehiculo no es válida o no esta asignado a ninguna ruta. Por favor valide y vuelva a intentar.", "ACEPTAR");
-                    NotificarInsPlaca();
                     return;
                 }
                 //fecha y hora de registro
                 this.DtFechaRegistro.Date = DateTime.UtcNow;
                 this.DtHoraRegistro.Time = DateTime.UtcNow.TimeOfDay;
-                //Estos datos se guardan en la tabla mbdPqrs
-                MdbPregunta model = new MdbPregunta()
+                DateTime fechaRegistro = this.DtFechaRegistro.Date.Date + this.DtHoraRegistro.Time;
+                DTORoadViajeControl ini = new DTORoadViajeControl()
                 {
-                    Placa = Placa.Text,
-                    CedInsp = CedulaInspector.Text,
-                    NomInsp = NombreInspector.Text,
-                    TomaMed = this.PQSLibras20.IsToggled,
-                    Enferm = this.PQSLibras100.IsToggled,
-                    Trasgres = this.PQSLibras150.IsToggled,
-                    Trastorno = this.PQSLibras1502.IsToggled,
-                    TiempoComida = this.PQSLibras1503.IsToggled,
-                    Palpit = this.PQSLibras1504.IsToggled,
-                    Irritado = this.PQSLibras1505.IsToggled,
-                    Inicial = true,
-                    Activo = true,
-                    FechaRegistro = DateTime.UtcNow
+                    IdentificacionConductor = CedulaInspector.Text,
+                    Conductor = NombreInspector.Text,
+                    RutaDestino = Placa.Text,
+                    AnioIngreso = fechaRegistro.Year,
+                    MesIngreso = fechaRegistro.Month,
+                    DiaIngreso = fechaRegistro.Day,
+                    HoraIngreso = fechaRegistro.Hour,
+                    MinIngreso = fechaRegistro.Minute,
+                    FechaIngreso = fechaRegistro,
+                    UsuarioIngreso = dniimput,
+                    Estado = "PROCESO"
                 };
-
-                //guarda los datos de la pregunta en la BD
-                App.Database.AddItem(model);
-
-                RutaServicio ss = new RutaServicio();
-                var inspec = App.Database.GetItems<MdbInspVehiculo>().FirstOrDefault(fd => fd.Placa == Placa.Text && fd.Activo );
-                MdbRuta ini = new MdbRuta()
+                int IdRoute = await App.Manager.PostSequence(ini);
+                if (IdRoute == 0)
                 {
-                    Placa = Placa.Text,
-                    Usuario = Settings.DocumentoInspector,                    
-                    FechaInicio = Convert.ToDateTime(Settings.FechaInicioRuta),
-                    HoraInicio = Convert.ToDateTime(Settings.HoraInicioRuta).TimeOfDay,
-                    Activo = true,
-                    InspectorVehiculoId = inspec.Id,
-                };
-                ss.AgregarItem(ini);
+                    await DisplayAlert("Error", "No se pudo registrar la ruta en Portal Safety.", "Cerrar");
+                    return;
+                }
+                await App.Database.RegistroRoadViaje(new RoadViajes { IdRoadViajeControl = IdRoute, Estado = "PROCESO" });
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await Application.Current.MainPage.Navigation.PopAsync();
-                    await PageUtils.PushAsync(new RutaDetalle());
+                    await Navigation.PushModalAsync(new Disclosure(dniimput, IdRoute));
                 });
             }
             catch (Exception ex)
@@ -132,37 +114,9 @@ namespace RoadSafety.Views
             }
         }
 
-        private async void NotificarInsPlaca()
+        private async void Guardar(Exception ex)
         {
-            try
-            {
-                INotification notification;
-                notification = DependencyService.Get<INotification>();
-                notification.CreateNotification("Placa Vehiculo", "La placa del vehiculo no es válida o no esta asignado a ninguna ruta. Por favor valide y vuelva a intentar.");
-                await Task.Delay(6000);
-                notification.DismissNotification();
-
-                MdbAlerta model = new MdbAlerta()
-                {
-                    Placa = Placa.Text,
-                    FechaRegistro = DateTime.UtcNow,
-                    Fecha = Convert.ToDateTime(Settings.FechaInicioRuta),
-                    Hora = Convert.ToDateTime(Settings.HoraInicioRuta).TimeOfDay,
-                    Objeto = "NOTIF_INSEXISTE",
-                    Descripcion = "La placa del vehiculo no es válida o no esta asignado a ninguna ruta. Por favor valide y vuelva a intentar.",
-                    Cedula = Settings.DocumentoInspector,
-                    Nombre = Settings.NombreInspector,
-                    Tipo = 13,
-                    Activo = true
-
-                };
-
-                App.Database.AddItem(model);
-            }
-            catch (Exception ex)
-            {
-                Guardar(ex);
-            }
+            await DisplayAlert("Error", ex.Message, "Cerrar");
         }
 
         private void PQSLibras20_Toggled(object sender, ToggledEventArgs e)

@@ -551,5 +551,25 @@ namespace RoadSafety.Services
 
 			return trainingFinish;
 		}
+
+		public async Task<DTOTelemetria> GetTelemetria(string placa)
+		{
+			DTOTelemetria telemetria = null;
+			var uri = new Uri(string.Format(Constants.RouteUrl, "Road/Telemetria", placa));
+			try
+			{
+				var response = await _client.GetAsync(uri);
+				if (response.IsSuccessStatusCode)
+				{
+					telemetria = JsonConvert.DeserializeObject<DTOTelemetria>(await response.Content.ReadAsStringAsync());
+				}
+			}
+			catch (Exception ex)
+			{
+				Debug.WriteLine(@"error al leer  ", ex.Message);
+			}
+
+			return telemetria;
+		}
 	}
 }

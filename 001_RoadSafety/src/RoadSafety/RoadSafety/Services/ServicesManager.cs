@@ -135,5 +135,9 @@ namespace RoadSafety.Services
 			return restService.GetConductorAgendamiento(IdProveedorPersonal);
 		}
 
+		public Task<DTOTelemetria> GetTelemetria(string placa)
+		{
+			return restService.GetTelemetria(placa);
+		}
 	}
 }

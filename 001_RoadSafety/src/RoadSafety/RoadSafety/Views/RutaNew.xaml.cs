@@ -6,14 +6,8 @@ using Xamarin.Forms.Xaml;
 
 namespace RoadSafety.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RutaNew : ContentPage
     {
         public List<DTORutaQuery> _QueryList { get; set; }
-
-        public RutaNew()
-        {
-            InitializeComponent();
-        }
     }
 }

@@ -12,9 +12,8 @@ using System.Security.Cryptography;
 namespace RoadSafety.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ScanPage : ContentPage
+    public partial class ScanPage : VerificaIdentificacionPage
     {
-        public List<DTOProveedorPersonal> _SessionList { get; set; }
         public string QRResult = "0";
 
         public ScanPage()
@@ -57,94 +56,6 @@ namespace RoadSafety.Views
             {
 
                 await base.DisplayAlert("Error de lectura o verifique sus datos que esten registrados en Portal Safety", ex.Message, "Cerrar");
-            }
-        }
-
-        [Obsolete]
-        public async Task VerificaIdentificacion(string IdentificacionImput)
-        {
-            Activity.IsEnabled = true;
-            Activity.IsRunning = true;
-            Activity.IsVisible = true;
-
-            try
-            {
-                int GrabadoSession = 0;
-                int GrabadoLog = 0;
-                _SessionList = await App.Manager.GetConductor(IdentificacionImput.Trim().ToLower());
-                if (_SessionList.Count > 0)
-                {
-                    for (int i = 0; i < _SessionList.Count; i++)
-                    {
-                        RoadSafety.DA.SQLite.ProveedorPersonal Session = new DA.SQLite.ProveedorPersonal
-                        {
-                            IdSessionPersonal = 0,
-                            IdProveedorPersonal = _SessionList[i].IdProveedorPersonal,
-                            Identificacion = _SessionList[i].Identificacion,
-                            Apellidos = _SessionList[i].Apellidos,
-                            Nombres = _SessionList[i].Nombres,
-                            NombreCompleto = _SessionList[i].NombreCompleto,
-                            Cargo = _SessionList[i].Cargo,
-                            RutaFoto = _SessionList[i].RutaFoto,
-                            Estado = _SessionList[i].Estado,
-                            IdProveedor = _SessionList[i].IdProveedor,
-                            Proveedor = _SessionList[i].Proveedor,
-                            ProximaFechaInduccion = _SessionList[i].FechaProximaInduccion
-                        };
-
-
-                        DTORoadLogSession m = new DTORoadLogSession
-                        {
-                            IdLogSession = 0,
-                            Identificacion = _SessionList[i].Identificacion,
-                            NombreCompleto = _SessionList[i].NombreCompleto,
-                            DeviceModel = Xamarin.Essentials.DeviceInfo.Model,
-                            DeviceManufacturer = Xamarin.Essentials.DeviceInfo.Manufacturer,
-                            DeviceName = Xamarin.Essentials.DeviceInfo.Name,
-                            DevicePlatform = Xamarin.Essentials.DeviceInfo.Platform.ToString(),
-                            DeviceVersion = Xamarin.Essentials.DeviceInfo.VersionString,
-                            FechaLog = DateTime.Now,
-                            FechaLogConsulta = DateTime.Now.ToShortDateString(),
-                            AnioLog = DateTime.Now.Year,
-                            MesLog = DateTime.Now.Month,
-                            DiaLog = DateTime.Now.Day
-                        };
-
-                        int valor = await App.Manager.TransactionLogDevice(m);
-                        GrabadoLog = valor;
-                        valor = await App.Database.RegistroProveedorPersonal(Session);
-
-                        GrabadoSession = valor;
-                    }
-
-                    if (GrabadoLog > 0)
-                    {
-                        if (GrabadoSession > 0)
-                        {
-                            await Navigation.PushModalAsync(new MainPage(IdentificacionImput));
-                            Activity.IsEnabled = false;
-                            Activity.IsRunning = false;
-                            Activity.IsVisible = false;
-
-                        }
-                        else
-                        {
-                            await base.DisplayAlert("Advertencia", "Identificacion no registrada en el sistema", "Cerrar");
-                            await Navigation.PushModalAsync(new Login());
-                            Activity.IsEnabled = false;
-                            Activity.IsRunning = false;
-                            Activity.IsVisible = false;
-                        }
-                    }
-                }
-            }
-            catch (System.Exception ex)
-            {
-                Activity.IsEnabled = false;
-                Activity.IsRunning = false;
-                Activity.IsVisible = false;
-                await base.DisplayAlert("Error de sistema", ex.Message, "Cerrar");
-                await Navigation.PushModalAsync(new Login());
             }
         }
     }

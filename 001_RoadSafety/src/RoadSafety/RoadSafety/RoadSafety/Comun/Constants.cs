@@ -6,7 +6,7 @@ namespace RoadSafety.Comun
         {
         }
 
-        public static string BaseAddress = "https://portal-api.example";
+        public static string BaseAddress = System.Environment.GetEnvironmentVariable("ROADSAFETY_API") ?? "https://portal-api.example";
 
         public static string RouteUrl = BaseAddress + "/apiportalsafetyv2/api/{0}/{1}";
         public static string RouteUrl2 = BaseAddress + "/apiportalsafetyv2/api/{0}/{1}/{2}";

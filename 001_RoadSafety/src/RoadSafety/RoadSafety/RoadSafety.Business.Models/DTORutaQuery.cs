@@ -1,0 +1,6 @@
+namespace RoadSafety.Models
+{
+    public class DTORutaQuery
+    {
+    }
+}
