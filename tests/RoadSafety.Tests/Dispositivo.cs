@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using PortalApi;
+using Plugin.Media;
 using RoadSafety.Host;
 using RoadSafety.Interface;
 using Xamarin.Essentials;
@@ -10,11 +15,22 @@ using Xunit;
 
 namespace RoadSafety.Tests
 {
-    /// <summary>A fresh device for each test: empty local data, the app started through the host.</summary>
+    /// <summary>
+    /// The portal stand-in on a free loopback port, started once for all tests, and the app pointed at it;
+    /// a fresh device for each test: empty local data, the portal back to its seed, the app started through the host.
+    /// </summary>
     public static class Dispositivo
     {
+        public static readonly PortalData Portal;
+        public const string Conductor = "0912345678";
+
         static Dispositivo()
         {
+            var portal = PortalServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            portal.StartAsync().GetAwaiter().GetResult();
+            Portal = portal.Services.GetRequiredService<PortalData>();
+            Environment.SetEnvironmentVariable("ROADSAFETY_API", portal.Urls.First());
+
             var datos = Path.Combine(Path.GetTempPath(), "roadsafety-tests-" + Environment.ProcessId);
             if (Directory.Exists(datos)) Directory.Delete(datos, true);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", datos);
@@ -23,6 +39,10 @@ namespace RoadSafety.Tests
 
         public static HostDriver Iniciar(Action antes = null)
         {
+            Portal.Reset();
+            CrossMedia.Current.NextPhoto = null;
+            Permissions.Answer = PermissionStatus.Granted;
+            Geolocation.Position = null;
             UiThread.Current.Invoke(() =>
             {
                 App.Database.RemoveSession();
@@ -30,6 +50,24 @@ namespace RoadSafety.Tests
                 antes?.Invoke();
             });
             return new HostDriver(() => new App());
+        }
+
+        /// <summary>A driver signed in by QR: the device ends on the driver's Home.</summary>
+        public static HostDriver ConductorEnHome(string dni = Conductor)
+        {
+            var host = Iniciar();
+            host.Execute("tap BtnDeAcuerdo");
+            host.Execute("tap BtnLoginQR");
+            host.Execute("scan " + dni);
+            return host;
+        }
+
+        /// <summary>A test image file, as the camera would save it.</summary>
+        public static string Foto()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "roadsafety-foto.jpg");
+            File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4, 0xFF, 0xD9 });
+            return path;
         }
     }
 }

@@ -1,0 +1,34 @@
+using System.Threading.Tasks;
+using RoadSafety.Comun;
+using RoadSafety.Models;
+using RoadSafety.Services;
+using Xunit;
+
+namespace RoadSafety.Tests
+{
+    public class PortalTests
+    {
+        [Fact]
+        public async Task PortalInaccesible_LasConsultasDevuelvenVacioSinExcepcion()
+        {
+            Dispositivo.Iniciar();
+            string ruta = Constants.RouteUrl, ruta2 = Constants.RouteUrl2;
+            Constants.RouteUrl = "http://127.0.0.1:1/apiportalsafetyv2/api/{0}/{1}";
+            Constants.RouteUrl2 = "http://127.0.0.1:1/apiportalsafetyv2/api/{0}/{1}/{2}";
+            try
+            {
+                var manager = new ServicesManager(new RestService());
+                Assert.Empty(await manager.GetConductor(Dispositivo.Conductor));
+                Assert.Empty(await manager.GetSession("admin", "Safety2026"));
+                Assert.Null(await manager.GetConductorAgendamiento(101));
+                Assert.Equal(0, await manager.PostSequence(new DTORoadViajeControl()));
+                Assert.Equal(0, await manager.UpdateConductorEmail(Dispositivo.Conductor, "a@b.example"));
+            }
+            finally
+            {
+                Constants.RouteUrl = ruta;
+                Constants.RouteUrl2 = ruta2;
+            }
+        }
+    }
+}
