@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,6 +26,7 @@ namespace Xamarin.Forms
             thread = new Thread(() =>
             {
                 SetSynchronizationContext(this);
+                Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("es-EC"); // the device's locale
                 foreach (var (callback, state) in queue.GetConsumingEnumerable())
                 {
                     try { callback(state); }

@@ -19,5 +19,20 @@ namespace RoadSafety.Tests
             Assert.Contains("(BtnLoginIdent)", login);
             Assert.Contains("(BtnLoginAdmin)", login);
         }
+
+        [Fact]
+        public void Inicio_ConSesionGuardadaAbreElMenuDelConductor()
+        {
+            var host = Dispositivo.Iniciar(() => App.Database.RegistroProveedorPersonal(new DA.SQLite.ProveedorPersonal
+            {
+                IdProveedorPersonal = 101,
+                Identificacion = Dispositivo.Conductor,
+                NombreCompleto = "Juan Carlos Pérez Mora"
+            }).Wait());
+
+            var home = host.Screen();
+            Assert.Contains("ListMenu[1]: Mi Perfil", home);
+            Assert.Contains("Juan Carlos Pérez Mora (Nombres)", home);
+        }
     }
 }
