@@ -150,6 +150,8 @@ namespace RoadSafety.Host
                 Render(menu.Content, sb, "  ");
             }
             var page = Current;
+            foreach (var f in page.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+                if (f.GetValue(page) is View v && string.IsNullOrEmpty(v.StyleId)) v.StyleId = f.Name; // views built in code
             sb.AppendLine("== " + (page.Title ?? page.GetType().Name) + " ==");
             if (page is ContentPage cp) Render(cp.Content, sb, "");
             foreach (var url in Browser.Opened.Skip(browserSeen)) sb.AppendLine("[browser] " + url);

@@ -12,7 +12,7 @@ namespace Xamarin.Forms.Maps
         public double Latitude { get; }
         public double Longitude { get; }
         public Position(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
-        public override string ToString() => $"{Latitude}, {Longitude}";
+        public override string ToString() => FormattableString.Invariant($"{Latitude}, {Longitude}");
     }
 
     public struct Distance

@@ -30,6 +30,7 @@ namespace Xamarin.Forms
                 foreach (var (callback, state) in queue.GetConsumingEnumerable())
                 {
                     try { callback(state); }
+                    catch (OperationCanceledException) { }
                     catch (Exception e) { Errors.Enqueue(e); Console.Error.WriteLine("error: " + e); }
                     finally { Interlocked.Decrement(ref pending); }
                 }
@@ -121,7 +122,12 @@ namespace Xamarin.Forms
         internal readonly List<Page> Modals = new List<Page>();
         Page main;
 
-        public Application() { Current = this; OpenDialogs.Clear(); }
+        public Application()
+        {
+            Current = this;
+            foreach (var d in OpenDialogs) d.Answer.TrySetCanceled(); // a new start: the last run's dialogs are gone
+            OpenDialogs.Clear();
+        }
 
         public Page MainPage
         {

@@ -46,7 +46,6 @@ namespace RoadSafety.Tests
             UiThread.Current.Invoke(() =>
             {
                 App.Database.RemoveSession();
-                Application.OpenDialogs.Clear();
                 antes?.Invoke();
             });
             return new HostDriver(() => new App());

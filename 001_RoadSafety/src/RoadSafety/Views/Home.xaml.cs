@@ -29,6 +29,10 @@ namespace RoadSafety.Views
         {
             dniimput = UserDni;
             InitializeComponent();
+            CollAgendamientos.ItemTemplate = CreateViajeItemTemplate();
+            CollComunicados.ItemTemplate = CreateComunicadoTemplate();
+            Bitacora.ItemTemplate = new DataTemplate(new PlantillaRegistro().LoadDataTemplate);
+            CollAmonestaciones.ItemTemplate = CrearPlantillaComentario();
         }
 
         async Task VerificaSession()

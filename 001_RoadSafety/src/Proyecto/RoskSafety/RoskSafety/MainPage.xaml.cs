@@ -24,6 +24,12 @@ namespace RoadSafety
         }
         private async void CargaDatosInicio()
         {
+            App.Database.RemoveGeocercas();
+            foreach (var geocerca in await App.Manager.GetGeocercas())
+            {
+                await App.Database.RegistroRoadGeocerca(new RoadGeocerca { IdGeocerca = geocerca.IdGeocerca, Goecerca = geocerca.Goecerca, Latitud = geocerca.Latitud, Longitud = geocerca.Longitud, Posicion = geocerca.Posicion });
+            }
+
             _RegistradoList = new List<ProveedorPersonal>();
             _RegistradoList =  await App.Database.GetSession();            
             if (_RegistradoList.Count > 0)

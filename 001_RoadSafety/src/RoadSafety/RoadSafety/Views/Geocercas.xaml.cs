@@ -36,7 +36,7 @@ namespace RoadSafety.Views
             if (RoutesGeo.Count > 0) 
             {
                 {
-                    for (int i = 0; i < RoutesGeo.Count; i += MaxLocationsToLoad)
+                    for (int i = 0; i < RoutesGeo.Count && i < MaxLocationsToLoad; i++)
                     {
                         GeocercaPosMap(Convert.ToDouble(RoutesGeo[i].Latitud), Convert.ToDouble(RoutesGeo[i].Longitud), RoutesGeo[i].Goecerca);
                     }
