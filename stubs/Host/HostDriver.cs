@@ -207,7 +207,8 @@ namespace RoadSafety.Host
                     {
                         var parts = new StringBuilder();
                         Render(items.ItemViews[i], parts, "");
-                        sb.AppendLine(indent + (e.StyleId ?? "list") + "[" + i + "]: " + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim())));
+                        bool enabled = !(items.ItemViews[i] is VisualElement iv) || iv.IsEnabled;
+                        sb.AppendLine(indent + (e.StyleId ?? "list") + "[" + i + "]: " + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim())) + (enabled ? "" : " (disabled)"));
                     }
                     return;
                 case ImageCell cell: sb.AppendLine(indent + cell.Text); return;

@@ -18,7 +18,7 @@ namespace Xamarin.Forms
         public static UiThread Current => instance.Value;
         readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         readonly Thread thread;
-        int pending, operations;
+        int pending, operations, abandoned;
         public readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
 
         UiThread()
@@ -30,7 +30,6 @@ namespace Xamarin.Forms
                 foreach (var (callback, state) in queue.GetConsumingEnumerable())
                 {
                     try { callback(state); }
-                    catch (OperationCanceledException) { }
                     catch (Exception e) { Errors.Enqueue(e); Console.Error.WriteLine("error: " + e); }
                     finally { Interlocked.Decrement(ref pending); }
                 }
@@ -43,6 +42,7 @@ namespace Xamarin.Forms
         public override void OperationStarted() => Interlocked.Increment(ref operations);
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         public override SynchronizationContext CreateCopy() => this;
+        internal void Abandon(int waiting) => Interlocked.Add(ref abandoned, waiting);
 
         /// <summary>Runs the action on the main thread and waits for it (not for what it starts).</summary>
         public T Invoke<T>(Func<T> action)
@@ -56,7 +56,7 @@ namespace Xamarin.Forms
         public void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
         /// <summary>Idle: nothing queued, and every async void method has ended or waits on an open dialog.</summary>
-        public bool IsIdle => Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) <= Application.OpenDialogs.Count;
+        public bool IsIdle => Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) - Volatile.Read(ref abandoned) <= Application.OpenDialogs.Count;
 
         public void WaitIdle(int timeoutMs = 30000)
         {
@@ -125,7 +125,7 @@ namespace Xamarin.Forms
         public Application()
         {
             Current = this;
-            foreach (var d in OpenDialogs) d.Answer.TrySetCanceled(); // a new start: the last run's dialogs are gone
+            UiThread.Current.Abandon(OpenDialogs.Count); // a new start: the last run's dialogs, and what waits on them, are gone
             OpenDialogs.Clear();
         }
 
