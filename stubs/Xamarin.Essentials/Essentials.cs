@@ -44,11 +44,23 @@ namespace Xamarin.Essentials
         public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission, new() => Task.FromResult(Answer);
     }
 
+    public enum DistanceUnits { Kilometers, Miles }
+
     public class Location
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
+
+        /// <summary>Great-circle (haversine) distance between two positions.</summary>
+        public static double CalculateDistance(Location a, Location b, DistanceUnits units)
+        {
+            double rad(double d) => d * Math.PI / 180;
+            double h = Math.Pow(Math.Sin(rad(b.Latitude - a.Latitude) / 2), 2)
+                + Math.Cos(rad(a.Latitude)) * Math.Cos(rad(b.Latitude)) * Math.Pow(Math.Sin(rad(b.Longitude - a.Longitude) / 2), 2);
+            double km = 2 * 6371.0 * Math.Asin(Math.Sqrt(h));
+            return units == DistanceUnits.Kilometers ? km : km / 1.609344;
+        }
     }
 
     public static class Geolocation

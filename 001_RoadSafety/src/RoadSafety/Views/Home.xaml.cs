@@ -181,6 +181,8 @@ namespace RoadSafety.Views
             }
             else
             {
+                BtnNuevaRutaHome.IsVisible = true;
+                RutasConductor.IsVisible = true;
                 VerificRuta();
                 await VerificaSession();
             }
