@@ -5,21 +5,10 @@ namespace RoadSafety.Tests
 {
     public class AdministradorTests
     {
-        static HostDriver AdministradorEnMenu()
-        {
-            var host = Dispositivo.Iniciar();
-            host.Execute("tap BtnDeAcuerdo");
-            host.Execute("tap BtnLoginAdmin");
-            host.Execute("type TxtUsuario admin");
-            host.Execute("type TxtClave Safety2026");
-            host.Execute("tap BtnIngresar");
-            return host;
-        }
-
         [Fact]
         public void Telemetria_PlacaVaciaAvisa_PlacaDelPortalMuestraSusDatos()
         {
-            var host = AdministradorEnMenu();
+            var host = Dispositivo.AdministradorEnMenu();
             host.Execute("select ListMenu 1");
             Assert.Contains("Ingrese la placa a consultar.", host.Execute("tap BuscarPlaca"));
             host.Execute("answer Cerrar");
@@ -34,7 +23,7 @@ namespace RoadSafety.Tests
         [Fact]
         public void Amonestacion_RegistradaApareceEnElHomeDelConductor()
         {
-            var host = AdministradorEnMenu();
+            var host = Dispositivo.AdministradorEnMenu();
             host.Execute("select ListMenu 3");
             Assert.Contains("Conductor no registrado en Portal Safety.", host.Execute("scan 0999999999"));
             host.Execute("answer Cerrar");

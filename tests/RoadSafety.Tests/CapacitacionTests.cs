@@ -6,8 +6,8 @@ namespace RoadSafety.Tests
 {
     public class CapacitacionTests
     {
-        /// <summary>From the driver's Home to the exam of plan 1, with the selfie and the signature.</summary>
-        static HostDriver HastaElExamen()
+        /// <summary>From the driver's Home to the exam start (Preview) of plan 1.</summary>
+        static HostDriver HastaElInicioDelExamen()
         {
             var host = Dispositivo.ConductorEnHome();
             host.Execute("select ListMenu 2");
@@ -15,6 +15,13 @@ namespace RoadSafety.Tests
             host.Execute("answer Ver Material");
             host.Execute("tap BtnExamen");
             host.Execute("answer De Acuerdo");
+            return host;
+        }
+
+        /// <summary>To the exam of plan 1, with the selfie and the signature.</summary>
+        static HostDriver HastaElExamen()
+        {
+            var host = HastaElInicioDelExamen();
             host.Execute("photo " + Dispositivo.Foto());
             host.Execute("tap BtnPreview");
             host.Execute("sign FirmaSupCont");
@@ -66,12 +73,7 @@ namespace RoadSafety.Tests
         [Fact]
         public void InicioDeExamen_SinFotoAvisa_ConFotoYFirmaRegistraElIntento()
         {
-            var host = Dispositivo.ConductorEnHome();
-            host.Execute("select ListMenu 2");
-            host.Execute("select MisCapacitaciones 0");
-            host.Execute("answer Ver Material");
-            host.Execute("tap BtnExamen");
-            host.Execute("answer De Acuerdo");
+            var host = HastaElInicioDelExamen();
             Assert.Contains("No realizo captura", host.Execute("tap BtnPreview"));
             Assert.DoesNotContain("(BtnNuevaRutaHome)", host.Execute("answer Cerrar"));
 

@@ -61,6 +61,18 @@ namespace RoadSafety.Tests
             return host;
         }
 
+        /// <summary>The administrator signed in: the device ends on the admin menu's Home.</summary>
+        public static HostDriver AdministradorEnMenu()
+        {
+            var host = Iniciar();
+            host.Execute("tap BtnDeAcuerdo");
+            host.Execute("tap BtnLoginAdmin");
+            host.Execute("type TxtUsuario admin");
+            host.Execute("type TxtClave Safety2026");
+            host.Execute("tap BtnIngresar");
+            return host;
+        }
+
         /// <summary>A test image file, as the camera would save it.</summary>
         public static string Foto()
         {

@@ -25,13 +25,7 @@ namespace RoadSafety.Tests
         [Fact]
         public void HomeDelAdministrador_OcultaLoDelConductorYMuestraComunicados()
         {
-            var host = Dispositivo.Iniciar();
-            host.Execute("tap BtnDeAcuerdo");
-            host.Execute("tap BtnLoginAdmin");
-            host.Execute("type TxtUsuario admin");
-            host.Execute("type TxtClave Safety2026");
-
-            var home = host.Execute("tap BtnIngresar");
+            var home = Dispositivo.AdministradorEnMenu().Screen();
             Assert.DoesNotContain("(Nombres)", home);
             Assert.DoesNotContain("Amonestaciones", home);
             Assert.Contains("CollComunicados[0]: 1/12/2026 08:00:00 | Uso obligatorio del cinturón de seguridad en todas las rutas.", home);
