@@ -19,7 +19,6 @@ namespace Xamarin.Forms
         readonly BlockingCollection<(SendOrPostCallback, object)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         readonly Thread thread;
         int pending, operations, abandoned;
-        public readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
 
         UiThread()
         {
@@ -30,7 +29,7 @@ namespace Xamarin.Forms
                 foreach (var (callback, state) in queue.GetConsumingEnumerable())
                 {
                     try { callback(state); }
-                    catch (Exception e) { Errors.Enqueue(e); Console.Error.WriteLine("error: " + e); }
+                    catch (Exception e) { Console.Error.WriteLine("error: " + e); }
                     finally { Interlocked.Decrement(ref pending); }
                 }
             }) { IsBackground = true, Name = "main" };
