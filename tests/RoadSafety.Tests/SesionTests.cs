@@ -1,6 +1,7 @@
 using System.Linq;
 using Xamarin.Forms;
 using Xunit;
+using ZXing.Net.Mobile.Forms;
 
 namespace RoadSafety.Tests
 {
@@ -11,7 +12,14 @@ namespace RoadSafety.Tests
         [Fact]
         public void IngresoQR_AbreElHomeDelConductorYLoGuarda()
         {
-            var host = Dispositivo.ConductorEnHome();
+            var host = Dispositivo.Iniciar();
+            host.Execute("tap BtnDeAcuerdo");
+            host.Execute("tap BtnLoginQR");
+            var scanner = UiThread.Current.Invoke(() => host.Find<ZXingScannerView>("scanView"));
+            Assert.True(scanner.Scan(Dispositivo.Conductor));
+            // The code stays in view while the check waits on the portal: the scanner reads it no more.
+            Assert.False(UiThread.Current.Invoke(() => scanner.Scan(Dispositivo.Conductor)));
+            UiThread.Current.WaitIdle();
 
             var home = host.Screen();
             Assert.Contains("== Home ==", home);
@@ -24,7 +32,7 @@ namespace RoadSafety.Tests
         }
 
         [Fact]
-        public void IngresoPorIdentificacion_VacioAvisa_ValidoAbreHome()
+        public void IngresoPorIdentificacion_VacioYDesconocidoAvisan_ValidoAbreHome()
         {
             var host = Dispositivo.Iniciar();
             host.Execute("tap BtnDeAcuerdo");
@@ -32,6 +40,10 @@ namespace RoadSafety.Tests
 
             Assert.Contains("Ingrese su número de identificación.", host.Execute("tap BtnIngresar"));
             host.Execute("answer Cerrar");
+            host.Execute("type TxtIdentificacion 0999999999");
+            Assert.Contains("Identificacion no registrada en el sistema", host.Execute("tap BtnIngresar"));
+            Assert.Contains("== Login ==", host.Execute("answer Cerrar"));
+            host.Execute("tap BtnLoginIdent");
             host.Execute("type TxtIdentificacion 0923456789");
             Assert.Contains("María Fernanda López Vera (Nombres)", host.Execute("tap BtnIngresar"));
             Assert.Equal(1, ConductoresGuardados());
@@ -45,6 +57,9 @@ namespace RoadSafety.Tests
             host.Execute("tap BtnLoginAdmin");
             host.Execute("type TxtUsuario admin");
             host.Execute("type TxtClave otra");
+            Assert.Contains("Usuario o contraseña incorrectos.", host.Execute("tap BtnIngresar"));
+            host.Execute("answer Cerrar");
+            host.Execute("type TxtClave Safety2026#1");
             Assert.Contains("Usuario o contraseña incorrectos.", host.Execute("tap BtnIngresar"));
             host.Execute("answer Cerrar");
 

@@ -35,7 +35,7 @@ namespace RoadSafety.Services
 		public async Task<List<DTOUsuarios>> GetSession(string Login, string Pwd)
 		{
 			ListSessionAdmin = new List<DTOUsuarios>();
-			var uri = new Uri(string.Format(Constants.RouteUrl2, "Credenciales", Login, Pwd));
+			var uri = new Uri(string.Format(Constants.RouteUrl2, "Credenciales", Uri.EscapeDataString(Login), Uri.EscapeDataString(Pwd)));
 			try
 			{
 				var response = await _client.GetAsync(uri);

@@ -45,9 +45,9 @@ namespace RoadSafety.Views
                     if (QRResult != "0")
                     {
                         ScanQR.IsVisible = false;
-                        await VerificaIdentificacion(QRResult);
                         scanView.IsScanning = false;
                         scanView.IsAnalyzing = false;
+                        await VerificaIdentificacion(QRResult);
                         tcs.SetResult(true);
                     }
                 });

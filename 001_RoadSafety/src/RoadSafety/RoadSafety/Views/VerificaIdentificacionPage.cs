@@ -89,6 +89,22 @@ namespace RoadSafety.Views
                             Activity.IsVisible = false;
                         }
                     }
+                    else
+                    {
+                        await base.DisplayAlert("Error de sistema", "No se pudo registrar el ingreso del dispositivo", "Cerrar");
+                        await Navigation.PushModalAsync(new Login());
+                        Activity.IsEnabled = false;
+                        Activity.IsRunning = false;
+                        Activity.IsVisible = false;
+                    }
+                }
+                else
+                {
+                    await base.DisplayAlert("Advertencia", "Identificacion no registrada en el sistema", "Cerrar");
+                    await Navigation.PushModalAsync(new Login());
+                    Activity.IsEnabled = false;
+                    Activity.IsRunning = false;
+                    Activity.IsVisible = false;
                 }
             }
             catch (System.Exception ex)
