@@ -78,7 +78,7 @@ namespace RoadSafety.Services
 			var uri = new Uri(string.Format(Constants.RouteUrl2, "Contratista/Personal", "updates", dni));
 			try
 			{
-				var item = (new { Email = email });
+				var item = new { Email = email };
 				var serialized = JsonConvert.SerializeObject(item);
 				using (var request = new HttpRequestMessage(new HttpMethod("PATCH"), uri))
 				{
@@ -306,8 +306,7 @@ namespace RoadSafety.Services
 			try
 			{
 				StringContent content = new StringContent(JsonConvert.SerializeObject(item), Encoding.UTF8, "application/json");
-				HttpResponseMessage response = null;
-				response = await _client.PostAsync(uri, content);
+				var response = await _client.PostAsync(uri, content);
 				if (response.IsSuccessStatusCode)
 				{
 					sequence = await response.Content.ReadAsStringAsync();

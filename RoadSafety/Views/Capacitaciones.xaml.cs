@@ -17,7 +17,7 @@ namespace RoadSafety.Views
     {
         private bool blnShouldStay = true;
         public List<DTOMisCapacitaciones> AllItems = new List<DTOMisCapacitaciones>();
-        public List<DTOCapacitaciones> AllItems2 = new List<DTOCapacitaciones>();
+        public List<DTOCapacitaciones> AllItemsCatalogo = new List<DTOCapacitaciones>();
         public List<ProveedorPersonal> _RegistradoList;
 
         public Capacitaciones()
@@ -80,8 +80,8 @@ namespace RoadSafety.Views
 
         public async Task CargarCapacitaciones()
         {
-            AllItems2 = new List<DTOCapacitaciones>();
-            AllItems2 = await App.Manager.GetCapacitaciones();
+            AllItemsCatalogo = new List<DTOCapacitaciones>();
+            AllItemsCatalogo = await App.Manager.GetCapacitaciones();
             AplicarFiltroCatalogo();
         }
 
@@ -93,7 +93,7 @@ namespace RoadSafety.Views
                 .Distinct()
                 .ToList() ?? new List<int>();
 
-            int planesDisponibles = AllItems2?.Select(capacitacion => capacitacion.IdPlan).Distinct().Count() ?? 0;
+            int planesDisponibles = AllItemsCatalogo?.Select(capacitacion => capacitacion.IdPlan).Distinct().Count() ?? 0;
 
             DTOTrainingFinish[] resultadosPersonales = await Task.WhenAll(
                 planesAsignados.Select(idPlan => App.Manager.GetTrainingFinish(idPlan, idProveedorPersonal)));
@@ -123,7 +123,7 @@ namespace RoadSafety.Views
 
         private void AplicarFiltroCatalogo()
         {
-            if (AllItems2 == null || AllItems2.Count == 0)
+            if (AllItemsCatalogo == null || AllItemsCatalogo.Count == 0)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace RoadSafety.Views
                 ? new HashSet<int>(AllItems.Where(m => m.IdPlan.HasValue).Select(m => m.IdPlan.Value))
                 : new HashSet<int>();
 
-            this.PlanCapacitacion.ItemsSource = AllItems2.Where(c => !idsAsignados.Contains(c.IdPlan)).ToList();
+            this.PlanCapacitacion.ItemsSource = AllItemsCatalogo.Where(c => !idsAsignados.Contains(c.IdPlan)).ToList();
         }
 
         private async void MisCapacitaciones_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -28,18 +28,16 @@ namespace RoadSafety.Views
 
         private async void CargaGeocercas()
         {
-            int MaxLocationsToLoad = Convert.ToInt32("10");
+            int MaxLocationsToLoad = 10;
             RoutesGeo = new List<RoadGeocerca>();
 
             RoutesGeo = await App.Database.GetRoadGeocerca();
 
             if (RoutesGeo.Count > 0) 
             {
+                for (int i = 0; i < RoutesGeo.Count && i < MaxLocationsToLoad; i++)
                 {
-                    for (int i = 0; i < RoutesGeo.Count && i < MaxLocationsToLoad; i++)
-                    {
-                        GeocercaPosMap(Convert.ToDouble(RoutesGeo[i].Latitud), Convert.ToDouble(RoutesGeo[i].Longitud), RoutesGeo[i].Goecerca);
-                    }
+                    GeocercaPosMap(Convert.ToDouble(RoutesGeo[i].Latitud), Convert.ToDouble(RoutesGeo[i].Longitud), RoutesGeo[i].Goecerca);
                 }
             }
         }
@@ -76,7 +74,7 @@ namespace RoadSafety.Views
                     Circle circle = new Circle()
                     {
                         Center = new Xamarin.Forms.Maps.Position(Latitud, Longitud),
-                        Radius = new Distance(170), // Meters
+                        Radius = new Distance(Ruta.RadioGeocercaMetros),
                         StrokeColor = Color.FromHex("#88FF0000"),
                         StrokeWidth = 4,
                         FillColor = Color.FromHex("#88FFC0CB"),

@@ -46,8 +46,8 @@ namespace RoadSafety.Views
                 for (int i = 0; i < _RegistradoList.Count; i++)
                 {
                     Nombres.Text = _RegistradoList[i].NombreCompleto;
-                    Division1.Text = _RegistradoList[i].Proveedor;
-                    FechaIngreso.Text = _RegistradoList[i].ProximaFechaInduccion;
+                    Proveedor.Text = _RegistradoList[i].Proveedor;
+                    ProximaFechaInduccion.Text = _RegistradoList[i].ProximaFechaInduccion;
                     dniimput = _RegistradoList[i].Identificacion;
                     _IdProveedorPersonal = _RegistradoList[i].IdProveedorPersonal;
                     VerificaBtacora(_RegistradoList[i].Identificacion);

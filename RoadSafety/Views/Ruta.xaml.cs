@@ -17,7 +17,7 @@ namespace RoadSafety.Views
         public int IdRouteimput;
         public List<DTORoadGeocercaWarningLocator> ListAdvertencias;
         private decimal PosicionActual;
-        private const double RadioGeocercaMetros = 170;
+        internal const double RadioGeocercaMetros = 170;
         bool blnShouldStay = true;
 
         public Ruta(string UserDni, int IdRoute)

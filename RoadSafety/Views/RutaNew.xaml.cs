@@ -25,26 +25,26 @@ namespace RoadSafety.Views
             try
             {
                 var sesion = await App.Database.GetSession();
-                CedulaInspector.Text = sesion[0].Identificacion;
-                NombreInspector.Text = sesion[0].NombreCompleto;
+                CedulaConductor.Text = sesion[0].Identificacion;
+                NombreConductor.Text = sesion[0].NombreCompleto;
 
                 DtFechaRegistro.Date = DateTime.UtcNow;
                 DtHoraRegistro.Time = DateTime.UtcNow.TimeOfDay;
                 Placa.Text = "";
-                PQSLibras20.IsToggled = false;
-                PQSLibras100.IsToggled = false;
-                PQSLibras150.IsToggled = false;
-                PQSLibras1502.IsToggled = false;
-                PQSLibras1503.IsToggled = false;
-                PQSLibras1504.IsToggled = false;
-                PQSLibras1505.IsToggled = false;
-                PQSLibras20n.IsToggled = true;
-                PQSLibras100n.IsToggled = true;
-                PQSLibras150n.IsToggled = true;
-                PQSLibras1502n.IsToggled = true;
-                PQSLibras1503n.IsToggled = true;
-                PQSLibras1504n.IsToggled = true;
-                PQSLibras1505n.IsToggled = true;
+                MedicamentoSi.IsToggled = false;
+                EnfermedadSi.IsToggled = false;
+                IncapacidadSi.IsToggled = false;
+                TrastornoSuenoSi.IsToggled = false;
+                AyunoSi.IsToggled = false;
+                PalpitacionesSi.IsToggled = false;
+                IrritabilidadSi.IsToggled = false;
+                MedicamentoNo.IsToggled = true;
+                EnfermedadNo.IsToggled = true;
+                IncapacidadNo.IsToggled = true;
+                TrastornoSuenoNo.IsToggled = true;
+                AyunoNo.IsToggled = true;
+                PalpitacionesNo.IsToggled = true;
+                IrritabilidadNo.IsToggled = true;
             }
             catch (Exception e)
             {
@@ -63,8 +63,8 @@ namespace RoadSafety.Views
             try
             {
                 ValidadregistroRutaIni val = new ValidadregistroRutaIni();
-                var respuesta = val.Validar(PQSLibras20.IsToggled, PQSLibras100.IsToggled, PQSLibras150.IsToggled, PQSLibras1502.IsToggled,
-                    PQSLibras1503.IsToggled, PQSLibras1504.IsToggled, PQSLibras1505.IsToggled);
+                var respuesta = val.Validar(MedicamentoSi.IsToggled, EnfermedadSi.IsToggled, IncapacidadSi.IsToggled, TrastornoSuenoSi.IsToggled,
+                    AyunoSi.IsToggled, PalpitacionesSi.IsToggled, IrritabilidadSi.IsToggled);
                 if (!respuesta.esValidado)
                 {
                     await DisplayAlert("Aviso", respuesta.mensaje, "Cerrar");
@@ -83,8 +83,8 @@ namespace RoadSafety.Views
                 DateTime fechaRegistro = this.DtFechaRegistro.Date.Date + this.DtHoraRegistro.Time;
                 DTORoadViajeControl ini = new DTORoadViajeControl()
                 {
-                    IdentificacionConductor = CedulaInspector.Text,
-                    Conductor = NombreInspector.Text,
+                    IdentificacionConductor = CedulaConductor.Text,
+                    Conductor = NombreConductor.Text,
                     RutaDestino = Placa.Text,
                     AnioIngreso = fechaRegistro.Year,
                     MesIngreso = fechaRegistro.Month,
@@ -119,27 +119,27 @@ namespace RoadSafety.Views
             await DisplayAlert("Error", ex.Message, "Cerrar");
         }
 
-        private void PQSLibras20_Toggled(object sender, ToggledEventArgs e)
+        private void MedicamentoSi_Toggled(object sender, ToggledEventArgs e)
         {
-            if (PQSLibras20.IsToggled)
+            if (MedicamentoSi.IsToggled)
             {
-                PQSLibras20n.IsToggled = false;
+                MedicamentoNo.IsToggled = false;
             }
-            if ((!PQSLibras20.IsToggled) && (!PQSLibras20n.IsToggled))
+            if ((!MedicamentoSi.IsToggled) && (!MedicamentoNo.IsToggled))
             {
-                PQSLibras20n.IsToggled = true;
+                MedicamentoNo.IsToggled = true;
             }
         }
 
-        private void PQSLibras20n_Toggled(object sender, ToggledEventArgs e)
+        private void MedicamentoNo_Toggled(object sender, ToggledEventArgs e)
         {
-            if (PQSLibras20n.IsToggled)
+            if (MedicamentoNo.IsToggled)
             {
-                PQSLibras20.IsToggled = false;
+                MedicamentoSi.IsToggled = false;
             }
-            if ((!PQSLibras20.IsToggled) && (!PQSLibras20n.IsToggled))
+            if ((!MedicamentoSi.IsToggled) && (!MedicamentoNo.IsToggled))
             {
-                PQSLibras20.IsToggled = true;
+                MedicamentoSi.IsToggled = true;
             }
         }
     }

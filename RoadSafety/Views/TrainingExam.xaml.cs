@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace RoadSafety.Views
@@ -14,7 +15,7 @@ namespace RoadSafety.Views
         public int IdPlanInput;
         public int IdProveedorPersonalInput;
         public string dniimput;
-        public System.Collections.Generic.List<DTOPregunta> AllItems;
+        public List<DTOPregunta> AllItems;
         private int _resultadoTotal;
         private bool blnShouldStay = true;
 
@@ -41,10 +42,10 @@ namespace RoadSafety.Views
         {
             try
             {
-                System.Collections.Generic.List<DTOCapacitaciones> capacities = await App.Manager.GetCapacitaciones();
-                if (capacities != null && capacities.Count > 0)
+                List<DTOCapacitaciones> capacitaciones = await App.Manager.GetCapacitaciones();
+                if (capacitaciones != null && capacitaciones.Count > 0)
                 {
-                    DTOCapacitaciones currentCapacitacion = capacities.FirstOrDefault(c => c.IdPlan == IdPlanInput);
+                    DTOCapacitaciones currentCapacitacion = capacitaciones.FirstOrDefault(c => c.IdPlan == IdPlanInput);
                     if (currentCapacitacion != null)
                     {
                         LblNombrePlan.Text = currentCapacitacion.TituloEncuesta;
@@ -73,7 +74,7 @@ namespace RoadSafety.Views
                 ActivityInicial.IsRunning = true;
                 ActivityInicial.IsVisible = true;
 
-                AllItems = new System.Collections.Generic.List<DTOPregunta>();
+                AllItems = new List<DTOPregunta>();
                 AllItems = await App.Manager.GetPreguntas(IdPlanInput);
 
                 if (AllItems != null && AllItems.Count > 0)
@@ -130,7 +131,7 @@ namespace RoadSafety.Views
                 ActivityInicial.IsRunning = true;
                 ActivityInicial.IsVisible = true;
 
-                System.Collections.Generic.List<DTORespuesta> opciones = await App.Manager.GetPreguntasOpciones(currentSelection.IdPreguntaPlan);
+                List<DTORespuesta> opciones = await App.Manager.GetPreguntasOpciones(currentSelection.IdPreguntaPlan);
                 if (opciones != null && opciones.Count > 0)
                 {
                     // Show Options Modal
@@ -262,7 +263,7 @@ namespace RoadSafety.Views
                 LoadingOverlay.IsVisible = true;
 
                 // Obtener nombre del proveedor de la sesion local
-                System.Collections.Generic.List<RoadSafety.DA.SQLite.ProveedorPersonal> session = await App.Database.GetSession();
+                List<ProveedorPersonal> session = await App.Database.GetSession();
                 string nombreCompleto = string.Empty;
                 string proveedorStr = string.Empty;
 

@@ -10,8 +10,8 @@ namespace RoadSafety.Tests
         {
             var home = Dispositivo.ConductorEnHome().Screen();
 
-            Assert.Contains("Transportes Andinos S.A. (Division1)", home);
-            Assert.Contains("15/01/2099 (FechaIngreso)", home);
+            Assert.Contains("Transportes Andinos S.A. (Proveedor)", home);
+            Assert.Contains("15/01/2099 (ProximaFechaInduccion)", home);
             Assert.Contains("QR 0912345678 (BarcodeImageView)", home);
             Assert.Contains("0 de 1 aprobadas (LblPlanPersonalDetalle)", home);
             Assert.Contains("1 de 3 seleccionadas (LblPlanAnualDetalle)", home);

@@ -26,12 +26,12 @@ namespace RoadSafety.Tests
         {
             var host = Dispositivo.ConductorEnHome();
             host.Execute("tap BtnNuevaRutaHome");
-            host.Execute("toggle PQSLibras1502");
+            host.Execute("toggle TrastornoSuenoSi");
             Assert.Contains("Respondió SI en la(s) pregunta(s) 4.", host.Execute("tap BtnFinalizarCuestionario"));
             host.Execute("answer Cerrar");
             Assert.Empty(Dispositivo.Portal["viajes"]);
 
-            host.Execute("toggle PQSLibras1502");
+            host.Execute("toggle TrastornoSuenoSi");
             Assert.Contains("La placa del vehiculo no es válida", host.Execute("tap BtnFinalizarCuestionario"));
             host.Execute("answer ACEPTAR");
             Assert.Empty(Dispositivo.Portal["viajes"]);
