@@ -21,7 +21,7 @@ namespace RoadSafety.Views
             idPlan = IdPlan;
             idProveedorPersonal = IdProveedorPersonal;
             InitializeComponent();
-            BtnNuevaRutaHome.IsVisible = false;
+            BtnIniciarExamen.IsVisible = false;
         }
 
         private async void BtnPreview_Clicked(object sender, EventArgs e)
@@ -56,11 +56,11 @@ namespace RoadSafety.Views
                    return stream;
 
                });
-                BtnNuevaRutaHome.IsVisible = true;
+                BtnIniciarExamen.IsVisible = true;
             }
             catch (Exception ex)
             {
-                BtnNuevaRutaHome.IsVisible = false;
+                BtnIniciarExamen.IsVisible = false;
                 await DisplayAlert("Error", ex.Message, "Cerrar");
             }
 
@@ -72,7 +72,7 @@ namespace RoadSafety.Views
             return binaryReader.ReadBytes((int)Imput.Length);
         }
 
-        private async void BtnNuevaRutaHome_Clicked(object sender, EventArgs e)
+        private async void BtnIniciarExamen_Clicked(object sender, EventArgs e)
         {
             var answer = await DisplayAlert("Confirmar", "¿Desea iniciar el examen de este plan de capacitacion?. Recuerde que una vez iniciado no puede repetirlo solo tiene 1 intento.", "De Acuerdo", "Cancelar");
 
@@ -87,7 +87,7 @@ namespace RoadSafety.Views
                 byte[] firmaBytes = null;
                 try
                 {
-                    var firmaStream = await FirmaSupCont.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png);
+                    var firmaStream = await FirmaExamen.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png);
                     if (firmaStream == null || firmaStream.Length == 0)
                     {
                         await DisplayAlert("Advertencia", "Debe firmar antes de continuar.", "Cerrar");
@@ -118,7 +118,7 @@ namespace RoadSafety.Views
                 int resultado = await App.Manager.PostTraining(transaction);
                 if (resultado > 0)
                 {
-                    BtnNuevaRutaHome.IsVisible = false;
+                    BtnIniciarExamen.IsVisible = false;
                     await Navigation.PushModalAsync(new TrainingExam(idPlan, idProveedorPersonal, dniimput));
                 }
                 else

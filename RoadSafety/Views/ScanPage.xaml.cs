@@ -38,7 +38,6 @@ namespace RoadSafety.Views
         {
             try
             {
-                var tcs = new TaskCompletionSource<bool>();
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     QRResult = result.Text;
@@ -48,7 +47,6 @@ namespace RoadSafety.Views
                         scanView.IsScanning = false;
                         scanView.IsAnalyzing = false;
                         await VerificaIdentificacion(QRResult);
-                        tcs.SetResult(true);
                     }
                 });
             }

@@ -24,8 +24,8 @@ namespace RoadSafety.Tests
             var host = HastaElInicioDelExamen();
             host.Execute("photo " + Dispositivo.Foto());
             host.Execute("tap BtnPreview");
-            host.Execute("sign FirmaSupCont");
-            host.Execute("tap BtnNuevaRutaHome");
+            host.Execute("sign FirmaExamen");
+            host.Execute("tap BtnIniciarExamen");
             host.Execute("answer De Acuerdo");
             return host;
         }
@@ -75,12 +75,12 @@ namespace RoadSafety.Tests
         {
             var host = HastaElInicioDelExamen();
             Assert.Contains("No realizo captura", host.Execute("tap BtnPreview"));
-            Assert.DoesNotContain("(BtnNuevaRutaHome)", host.Execute("answer Cerrar"));
+            Assert.DoesNotContain("(BtnIniciarExamen)", host.Execute("answer Cerrar"));
 
             host.Execute("photo " + Dispositivo.Foto());
             host.Execute("tap BtnPreview");
-            host.Execute("sign FirmaSupCont");
-            host.Execute("tap BtnNuevaRutaHome");
+            host.Execute("sign FirmaExamen");
+            host.Execute("tap BtnIniciarExamen");
             Assert.Contains("== Examen de Plan de Capacitacion ==", host.Execute("answer De Acuerdo"));
             var intento = Dispositivo.Portal["examenes"].Single();
             Assert.Equal(1, (int)intento["IdPlan"]);
