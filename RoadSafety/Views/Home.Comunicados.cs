@@ -13,16 +13,16 @@ namespace RoadSafety.Views
             {
                 var fechaLabel = new Label
                 {
-                    FontSize = 10d,
+                    FontSize = 10,
                     TextColor = Color.FromHex("#CB9F38"),
                     FontAttributes = FontAttributes.Bold,
-                    CharacterSpacing = 1d
+                    CharacterSpacing = 1
                 };
                 fechaLabel.SetBinding(Label.TextProperty, "FechaIngreso");
 
                 var comunicadoLabel = new Label
                 {
-                    FontSize = 13d,
+                    FontSize = 13,
                     TextColor = Color.FromHex("#222222"),
                     LineBreakMode = LineBreakMode.WordWrap,
                     MaxLines = 5
@@ -31,15 +31,15 @@ namespace RoadSafety.Views
 
                 var separador = new BoxView
                 {
-                    HeightRequest = 1d,
+                    HeightRequest = 1,
                     Color = Color.FromHex("#F0F0F0"),
-                    Margin = new Thickness(0d, 4d, 0d, 0d)
+                    Margin = new Thickness(0, 4, 0, 0)
                 };
 
                 return new StackLayout
                 {
-                    Spacing = 4d,
-                    Padding = new Thickness(0d, 4d, 0d, 4d),
+                    Spacing = 4,
+                    Padding = new Thickness(0, 4, 0, 4),
                     Children = { fechaLabel, comunicadoLabel, separador }
                 };
             });

@@ -108,13 +108,13 @@ namespace RoadSafety.Views
         {
             var container = new StackLayout
             {
-                Spacing = 6d,
-                Padding = new Thickness(0d, 4d, 0d, 4d)
+                Spacing = 6,
+                Padding = new Thickness(0, 4, 0, 4)
             };
 
             var plantaLabel = new Label
             {
-                FontSize = 13d,
+                FontSize = 13,
                 FontAttributes = FontAttributes.Bold,
                 TextColor = Color.FromHex("#000A12"),
                 LineBreakMode = LineBreakMode.WordWrap
@@ -124,7 +124,7 @@ namespace RoadSafety.Views
 
             var grid = new Grid
             {
-                ColumnSpacing = 12d,
+                ColumnSpacing = 12,
                 ColumnDefinitions =
                 {
                     new ColumnDefinition { Width = GridLength.Star },
@@ -132,14 +132,14 @@ namespace RoadSafety.Views
                 }
             };
 
-            var ingresoStack = new StackLayout { Spacing = 3d };
+            var ingresoStack = new StackLayout { Spacing = 3 };
             Grid.SetColumn(ingresoStack, 0);
             ingresoStack.Children.Add(CreateCaptionLabel("INGRESO"));
             ingresoStack.Children.Add(CreateValueLabel("FechaIngresoConsulta", "#222222"));
             ingresoStack.Children.Add(CreateValueLabel("HoraIngresoConsulta", "#555555"));
             grid.Children.Add(ingresoStack);
 
-            var salidaStack = new StackLayout { Spacing = 3d };
+            var salidaStack = new StackLayout { Spacing = 3 };
             Grid.SetColumn(salidaStack, 1);
             salidaStack.Children.Add(CreateCaptionLabel("SALIDA"));
             salidaStack.Children.Add(CreateValueLabel("FechaSalidaConsulta", "#222222"));
@@ -150,7 +150,7 @@ namespace RoadSafety.Views
 
             container.Children.Add(new BoxView
             {
-                HeightRequest = 1d,
+                HeightRequest = 1,
                 Color = Color.FromHex("#F0F0F0")
             });
 
@@ -162,10 +162,10 @@ namespace RoadSafety.Views
             return new Label
             {
                 Text = text,
-                FontSize = 9d,
+                FontSize = 9,
                 TextColor = Color.FromHex("#CB9F38"),
                 FontAttributes = FontAttributes.Bold,
-                CharacterSpacing = 1d
+                CharacterSpacing = 1
             };
         }
 
@@ -173,7 +173,7 @@ namespace RoadSafety.Views
         {
             var label = new Label
             {
-                FontSize = 12d,
+                FontSize = 12,
                 TextColor = Color.FromHex(color)
             };
             label.SetBinding(Label.TextProperty, path);
