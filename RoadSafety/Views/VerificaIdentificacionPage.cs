@@ -82,29 +82,17 @@ namespace RoadSafety.Views
                         }
                         else
                         {
-                            await base.DisplayAlert("Advertencia", "Identificacion no registrada en el sistema", "Cerrar");
-                            await Navigation.PushModalAsync(new Login());
-                            Activity.IsEnabled = false;
-                            Activity.IsRunning = false;
-                            Activity.IsVisible = false;
+                            await RegresarALogin("Advertencia", "Identificacion no registrada en el sistema");
                         }
                     }
                     else
                     {
-                        await base.DisplayAlert("Error de sistema", "No se pudo registrar el ingreso del dispositivo", "Cerrar");
-                        await Navigation.PushModalAsync(new Login());
-                        Activity.IsEnabled = false;
-                        Activity.IsRunning = false;
-                        Activity.IsVisible = false;
+                        await RegresarALogin("Error de sistema", "No se pudo registrar el ingreso del dispositivo");
                     }
                 }
                 else
                 {
-                    await base.DisplayAlert("Advertencia", "Identificacion no registrada en el sistema", "Cerrar");
-                    await Navigation.PushModalAsync(new Login());
-                    Activity.IsEnabled = false;
-                    Activity.IsRunning = false;
-                    Activity.IsVisible = false;
+                    await RegresarALogin("Advertencia", "Identificacion no registrada en el sistema");
                 }
             }
             catch (System.Exception ex)
@@ -115,6 +103,15 @@ namespace RoadSafety.Views
                 await base.DisplayAlert("Error de sistema", ex.Message, "Cerrar");
                 await Navigation.PushModalAsync(new Login());
             }
+        }
+
+        async Task RegresarALogin(string titulo, string mensaje)
+        {
+            await base.DisplayAlert(titulo, mensaje, "Cerrar");
+            await Navigation.PushModalAsync(new Login());
+            Activity.IsEnabled = false;
+            Activity.IsRunning = false;
+            Activity.IsVisible = false;
         }
     }
 }
