@@ -47,6 +47,7 @@ namespace RoadSafety.Services
 			catch (Exception ex)
 			{
 				Debug.WriteLine(@"error al leer  ", ex.Message);
+				throw;
 			}
 
 			return ListSessionAdmin;
@@ -67,6 +68,7 @@ namespace RoadSafety.Services
 			catch (Exception ex)
 			{
 				Debug.WriteLine(@"error al leer  ", ex.Message);
+				throw;
 			}
 
 			return ListSession;

@@ -36,7 +36,18 @@ namespace RoadSafety.Views
             {
                 scanView.IsScanning = false;
                 scanView.IsAnalyzing = false;
-                await BuscarConductor(result.Text);
+                try
+                {
+                    await BuscarConductor(result.Text);
+                }
+                catch (Exception ex)
+                {
+                    Activity.IsRunning = false;
+                    Activity.IsVisible = false;
+                    await DisplayAlert("Error", ex.Message, "Cerrar");
+                    scanView.IsScanning = true;
+                    scanView.IsAnalyzing = true;
+                }
             });
         }
 
@@ -61,6 +72,7 @@ namespace RoadSafety.Views
             TxtComentario.Text = string.Empty;
             TxtDiasBloqueo.Text = string.Empty;
             ArrayFoto1 = null;
+            ImgFoto.Source = null;
             ScanQR.IsVisible = false;
             DatosAmonestacion.IsVisible = true;
         }

@@ -32,6 +32,8 @@ namespace RoadSafety.Views
             RoutesGeo = new List<RoadGeocerca>();
 
             RoutesGeo = await App.Database.GetRoadGeocerca();
+            RoadMap.Pins.Clear();
+            RoadMap.MapElements.Clear();
 
             if (RoutesGeo.Count > 0) 
             {

@@ -33,9 +33,9 @@ namespace RoadSafety.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Cerrar");
             }
         }
 

@@ -48,14 +48,9 @@ namespace RoadSafety.Views
                     return;
                 }
 
-                imgPhoto.Source = ImageSource.FromStream(() =>
-               {
-                   var stream = file.GetStream();
-                   ArrayFoto1 = ReadImage(file.GetStream());
-                   file.Dispose();
-                   return stream;
-
-               });
+                ArrayFoto1 = ReadImage(file.GetStream());
+                file.Dispose();
+                imgPhoto.Source = ImageSource.FromStream(() => new MemoryStream(ArrayFoto1));
                 BtnIniciarExamen.IsVisible = true;
             }
             catch (Exception ex)
@@ -68,8 +63,10 @@ namespace RoadSafety.Views
 
         public byte[] ReadImage(Stream Imput)
         {
-            var binaryReader = new BinaryReader(Imput);
-            return binaryReader.ReadBytes((int)Imput.Length);
+            using (var binaryReader = new BinaryReader(Imput))
+            {
+                return binaryReader.ReadBytes((int)Imput.Length);
+            }
         }
 
         private async void BtnIniciarExamen_Clicked(object sender, EventArgs e)

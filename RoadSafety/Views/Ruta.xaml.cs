@@ -45,6 +45,8 @@ namespace RoadSafety.Views
             }
             catch (Exception ex)
             {
+                Activity.IsRunning = false;
+                Activity.IsVisible = false;
                 await DisplayAlert("Aviso", ex.Message, "Cerrar");
             }
         }
@@ -57,6 +59,8 @@ namespace RoadSafety.Views
             }
             catch (Exception ex)
             {
+                Activity.IsRunning = false;
+                Activity.IsVisible = false;
                 await DisplayAlert("Aviso", ex.Message, "Cerrar");
             }
         }

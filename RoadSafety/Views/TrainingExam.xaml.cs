@@ -292,11 +292,13 @@ namespace RoadSafety.Views
                 if (insertResult == 0)
                 {
                     await DisplayAlert("Advertencia", "No se pudo registrar el cierre del examen en el servidor. Comuníquese con soporte.", "Aceptar");
+                    return;
                 }
             }
             catch (Exception ex)
             {
                 await DisplayAlert("Error", "Error al finalizar el examen: " + ex.Message, "Cerrar");
+                return;
             }
             finally
             {

@@ -20,8 +20,9 @@ namespace Plugin.Media.Abstractions
     {
         public string Path { get; }
         public MediaFile(string path) { Path = path; }
-        public Stream GetStream() => File.OpenRead(Path);
-        public void Dispose() { }
+        bool disposed;
+        public Stream GetStream() => disposed ? throw new ObjectDisposedException(Path) : File.OpenRead(Path);
+        public void Dispose() => disposed = true;
     }
 }
 

@@ -27,14 +27,19 @@ namespace RoadSafety.Tests
             host.Execute("select ListMenu 3");
             Assert.Contains("Conductor no registrado en Portal Safety.", host.Execute("scan 0999999999"));
             host.Execute("answer Cerrar");
+            Assert.Contains("-- Error:", Dispositivo.SinPortal(host, "scan 0923456789"));
+            host.Execute("answer Cerrar");
             Assert.Contains("María Fernanda López Vera (TxtNombres)", host.Execute("scan 0923456789"));
             Assert.Contains("Ingrese el comentario de la amonestación.", host.Execute("tap BtnRegistrar"));
             host.Execute("answer Cerrar");
 
             host.Execute("type TxtComentario No uso de cinturón");
             host.Execute("type TxtDiasBloqueo 3");
+            host.Execute("photo " + Dispositivo.Foto());
+            host.Execute("tap BtnFoto");
             Assert.Contains("Amonestación registrada correctamente.", host.Execute("tap BtnRegistrar"));
             host.Execute("answer Cerrar");
+            Assert.Contains("<img none> (ImgFoto)", host.Execute("scan 0912345678"));
 
             host.Execute("select ListMenu 4");
             host.Execute("tap BtnLogout");

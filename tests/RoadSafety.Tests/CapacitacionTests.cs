@@ -1,5 +1,6 @@
 using System.Linq;
 using RoadSafety.Host;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RoadSafety.Tests
@@ -79,6 +80,8 @@ namespace RoadSafety.Tests
 
             host.Execute("photo " + Dispositivo.Foto());
             host.Execute("tap BtnPreview");
+            var foto = UiThread.Current.Invoke(() => (StreamImageSource)host.Find<Image>("imgPhoto").Source);
+            Assert.Equal(System.IO.File.ReadAllBytes(Dispositivo.Foto()), new System.IO.BinaryReader(foto.Stream()).ReadBytes(10));
             host.Execute("sign FirmaExamen");
             host.Execute("tap BtnIniciarExamen");
             Assert.Contains("== Examen de Plan de Capacitacion ==", host.Execute("answer De Acuerdo"));
@@ -118,6 +121,12 @@ namespace RoadSafety.Tests
             var resultado = Responder(host, 2, 0);
             Assert.Contains("6 pts (LblResultadoFinal)", resultado);
             Assert.Contains("REPROBADO (LblEstadoFinal)", resultado);
+
+            Assert.Contains("No se pudo registrar el cierre del examen", Dispositivo.SinPortal(host, "tap BtnFinalizarExamen"));
+            Assert.DoesNotContain("Examen Completado", host.Execute("answer Aceptar"));
+            host.Execute("tap BtnFinalizarExamen");
+            Assert.Contains("== Home ==", host.Execute("answer Aceptar"));
+            Assert.Equal("REPROBADO", (string)Dispositivo.Portal["resultados"].Single()["Estado"]);
         }
     }
 }

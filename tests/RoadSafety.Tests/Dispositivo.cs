@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using PortalApi;
+using RoadSafety.Comun;
 using Plugin.Media;
 using RoadSafety.Host;
 using RoadSafety.Interface;
@@ -71,6 +72,16 @@ namespace RoadSafety.Tests
             host.Execute("type TxtClave Safety2026");
             host.Execute("tap BtnIngresar");
             return host;
+        }
+
+        /// <summary>One command with the portal out of reach (nothing listens on port 1), as on a device without network.</summary>
+        public static string SinPortal(HostDriver host, string comando)
+        {
+            var (ruta, ruta2) = (Constants.RouteUrl, Constants.RouteUrl2);
+            Constants.RouteUrl = ruta.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
+            Constants.RouteUrl2 = ruta2.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
+            try { return host.Execute(comando); }
+            finally { (Constants.RouteUrl, Constants.RouteUrl2) = (ruta, ruta2); }
         }
 
         /// <summary>A test image file, as the camera would save it.</summary>

@@ -74,7 +74,10 @@ namespace RoadSafety.Tests
         [Fact]
         public void Geocercas_MuestraLasGeocercasDelPortal()
         {
-            var mapa = Dispositivo.ConductorEnHome().Execute("select ListMenu 3");
+            var host = Dispositivo.ConductorEnHome();
+            host.Execute("select ListMenu 3");
+            host.Execute("select ListMenu 0");
+            var mapa = host.Execute("select ListMenu 3");
 
             Assert.Contains("pin GOECERCA:Curva Peligrosa Km 12 @ -2.17, -79.9", mapa);
             Assert.Contains("pin GOECERCA:Puente de la Unidad Nacional @ -2.13, -79.8", mapa);

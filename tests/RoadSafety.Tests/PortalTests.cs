@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Threading.Tasks;
 using RoadSafety.Comun;
 using RoadSafety.Models;
@@ -9,7 +10,7 @@ namespace RoadSafety.Tests
     public class PortalTests
     {
         [Fact]
-        public async Task PortalInaccesible_LasConsultasDevuelvenVacioSinExcepcion()
+        public async Task PortalInaccesible_ElIngresoFalla_LasDemasConsultasDevuelvenVacio()
         {
             Dispositivo.Iniciar();
             string ruta = Constants.RouteUrl, ruta2 = Constants.RouteUrl2;
@@ -18,8 +19,8 @@ namespace RoadSafety.Tests
             try
             {
                 var manager = new ServicesManager(new RestService());
-                Assert.Empty(await manager.GetConductor(Dispositivo.Conductor));
-                Assert.Empty(await manager.GetSession("admin", "Safety2026"));
+                await Assert.ThrowsAsync<HttpRequestException>(() => manager.GetConductor(Dispositivo.Conductor));
+                await Assert.ThrowsAsync<HttpRequestException>(() => manager.GetSession("admin", "Safety2026"));
                 Assert.Null(await manager.GetConductorAgendamiento(101));
                 Assert.Equal(0, await manager.PostSequence(new DTORoadViajeControl()));
                 Assert.Equal(0, await manager.UpdateConductorEmail(Dispositivo.Conductor, "a@b.example"));

@@ -40,6 +40,10 @@ namespace RoadSafety.Tests
 
             Assert.Contains("Ingrese su número de identificación.", host.Execute("tap BtnIngresar"));
             host.Execute("answer Cerrar");
+            host.Execute("type TxtIdentificacion 0923456789");
+            Assert.Contains("-- Error de sistema:", Dispositivo.SinPortal(host, "tap BtnIngresar"));
+            host.Execute("answer Cerrar");
+            host.Execute("tap BtnLoginIdent");
             host.Execute("type TxtIdentificacion 0999999999");
             Assert.Contains("Identificacion no registrada en el sistema", host.Execute("tap BtnIngresar"));
             Assert.Contains("== Login ==", host.Execute("answer Cerrar"));
@@ -64,6 +68,8 @@ namespace RoadSafety.Tests
             host.Execute("answer Cerrar");
 
             host.Execute("type TxtClave Safety2026");
+            Assert.Contains("-- Error:", Dispositivo.SinPortal(host, "tap BtnIngresar"));
+            host.Execute("answer Cerrar");
             var menu = host.Execute("tap BtnIngresar");
             Assert.Contains("ListMenu[1]: Telemetría", menu);
             Assert.Contains("ListMenu[3]: Amonestación Personal", menu);
