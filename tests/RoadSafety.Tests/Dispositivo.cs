@@ -74,14 +74,24 @@ namespace RoadSafety.Tests
             return host;
         }
 
-        /// <summary>One command with the portal out of reach (nothing listens on port 1), as on a device without network.</summary>
+        /// <summary>The portal out of reach (nothing listens on port 1), as on a device without network, until disposed.</summary>
+        public static IDisposable SinPortal() => new RutasGuardadas();
+
+        sealed class RutasGuardadas : IDisposable
+        {
+            readonly string ruta = Constants.RouteUrl, ruta2 = Constants.RouteUrl2;
+            public RutasGuardadas()
+            {
+                Constants.RouteUrl = ruta.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
+                Constants.RouteUrl2 = ruta2.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
+            }
+            public void Dispose() => (Constants.RouteUrl, Constants.RouteUrl2) = (ruta, ruta2);
+        }
+
+        /// <summary>One command with the portal out of reach.</summary>
         public static string SinPortal(HostDriver host, string comando)
         {
-            var (ruta, ruta2) = (Constants.RouteUrl, Constants.RouteUrl2);
-            Constants.RouteUrl = ruta.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
-            Constants.RouteUrl2 = ruta2.Replace(Constants.BaseAddress, "http://127.0.0.1:1");
-            try { return host.Execute(comando); }
-            finally { (Constants.RouteUrl, Constants.RouteUrl2) = (ruta, ruta2); }
+            using (SinPortal()) return host.Execute(comando);
         }
 
         /// <summary>A test image file, as the camera would save it.</summary>

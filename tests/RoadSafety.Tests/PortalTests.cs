@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Threading.Tasks;
-using RoadSafety.Comun;
 using RoadSafety.Models;
 using RoadSafety.Services;
 using Xunit;
@@ -13,10 +12,7 @@ namespace RoadSafety.Tests
         public async Task PortalInaccesible_ElIngresoFalla_LasDemasConsultasDevuelvenVacio()
         {
             Dispositivo.Iniciar();
-            string ruta = Constants.RouteUrl, ruta2 = Constants.RouteUrl2;
-            Constants.RouteUrl = "http://127.0.0.1:1/apiportalsafetyv2/api/{0}/{1}";
-            Constants.RouteUrl2 = "http://127.0.0.1:1/apiportalsafetyv2/api/{0}/{1}/{2}";
-            try
+            using (Dispositivo.SinPortal())
             {
                 var manager = new ServicesManager(new RestService());
                 await Assert.ThrowsAsync<HttpRequestException>(() => manager.GetConductor(Dispositivo.Conductor));
@@ -24,11 +20,6 @@ namespace RoadSafety.Tests
                 Assert.Null(await manager.GetConductorAgendamiento(101));
                 Assert.Equal(0, await manager.PostSequence(new DTORoadViajeControl()));
                 Assert.Equal(0, await manager.UpdateConductorEmail(Dispositivo.Conductor, "a@b.example"));
-            }
-            finally
-            {
-                Constants.RouteUrl = ruta;
-                Constants.RouteUrl2 = ruta2;
             }
         }
     }
